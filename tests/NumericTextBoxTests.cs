@@ -96,9 +96,9 @@ namespace NumericTextBox.Tests {
       box.Back ();
       Assert.Equal ( "",box.Text );
       Assert.Equal ( 0,box.Dvalue );
-      box.Type ( "-3" );
-      box.Back ();
-      Assert.Equal ( "-",box.Text );
+      // a lone sign counts as 0 too, and still raises the event
+      box.Type ( "-" );
+      Assert.Equal ( 7,fired );
       Assert.Equal ( 0,box.Dvalue );
     }
 
