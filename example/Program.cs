@@ -25,8 +25,8 @@ namespace NumericTextBoxExample {
       decimalBox.ModifyNumericValueEvent += new NumericTextBox.ModifyNumericValueEventHandler ( this.DecimalBox_Modify );
       decimalLabel.SetBounds ( 140,12,150,20 );
 
-      //nur integer von 0 bis 1000
-      integerBox = new NumericTextBox.NumericTextBox ( 0,1000,true );
+      //nur integer von 10 bis 1000
+      integerBox = new NumericTextBox.NumericTextBox ( 10,1000,true );
       integerBox.SetBounds ( 10,45,120,20 );
       integerBox.ModifyNumericValueEvent += new NumericTextBox.ModifyNumericValueEventHandler ( this.IntegerBox_Modify );
       integerLabel.SetBounds ( 140,47,150,20 );

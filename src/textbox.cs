@@ -158,7 +158,7 @@ namespace NumericTextBox {
             v = 0;
             if ( v >= min && v <= max ) integer_only = value;
           } else if ( Int32.TryParse ( text,out v ) ) {
-            if ( v >= min && v <= max ) integer_only = value;
+            if ( v >= min && v <= max ) { integer_only = value; ivalue = v; }
           }
         }
       }
@@ -183,8 +183,8 @@ namespace NumericTextBox {
 
     /// <summary>
     /// Rejects a keystroke by setting Handled when the text it would produce does not parse or
-    /// falls outside min..max. It relies on NumTextBox_KeyDown having set mykeytype first, because
-    /// KeyDown fires before KeyPress for the same key.
+    /// falls outside min..max, widened to take in 0. It relies on NumTextBox_KeyDown having set
+    /// mykeytype first, because KeyDown fires before KeyPress for the same key.
     /// </summary>
     private void NumTextBox_KeyPress ( object sender,KeyPressEventArgs e ) {
       string concat1 = "";
@@ -200,6 +200,8 @@ namespace NumericTextBox {
       else
         mynumberstyle = NumberStyles.Float;
 
+      // Control characters such as Ctrl+C, Ctrl+V, Ctrl+X and Ctrl+A are left to the TextBox.
+      if ( mykeytype == EKeyType.insert && Char.IsControl ( e.KeyChar ) ) return;
 
       //wenn einfach nur zeichen vorangestellt wird drf es nicht neu interpretiert werden
       //insbesondere der fall bei '-' fr negative zahlen, ein positives vorzeichen entspricht
@@ -224,16 +226,18 @@ namespace NumericTextBox {
                 return;
               }
 
-              // Backspace removes the character just before the caret; at position 0 it removes
-              // the first character instead.
-              if ( this.SelectionStart > 0 )
+              // Backspace removes the selection, else the character just before the caret; at
+              // position 0 it removes the first character instead.
+              if ( this.SelectionLength > 0 )
+                selectionIndex = this.SelectionStart;
+              else if ( this.SelectionStart > 0 )
                 selectionIndex = this.SelectionStart - 1;
               else
                 selectionIndex = 0;
 
               //suche zeichenvor der cursorposition zur bercksichtigung des backspace ohne Tastendruck
               concat1 = this.Text.Substring ( 0,selectionIndex ); //mache einfachste Behandlung das entfernen des letzten zeichens
-              concat3 = this.Text.Substring ( selectionIndex + 1 );
+              concat3 = this.Text.Substring ( selectionIndex + Math.Max ( this.SelectionLength,1 ) );
               concat2 = concat1 + concat3;
               break;
             case EKeyType.delete:
@@ -242,12 +246,12 @@ namespace NumericTextBox {
               concat2 = concat1 + concat3;
               break;
 
-            // The typed character is placed at the caret position, and the text after it is kept
-            // as is.
+            // The typed character replaces the selection at the caret position, and the text after
+            // it is kept as is.
             case EKeyType.insert:
               concat1 = this.Text.Substring ( 0,this.SelectionStart );
               concat3 = e.KeyChar.ToString ();
-              txt = this.Text.Substring ( this.SelectionStart );
+              txt = this.Text.Substring ( this.SelectionStart + this.SelectionLength );
               concat2 = concat1 + concat3 + txt;
               break;
           }
@@ -255,15 +259,16 @@ namespace NumericTextBox {
 
         val = 0;
         valid = false;
-        // An empty candidate is checked as "0", so if 0 lies outside min..max the user cannot
-        // clear the box. For example, with min = 5 deleting the last digit is refused.
-        if ( concat2 == "" ) concat2 = "0";
+        // An empty candidate or a lone sign or separator is checked as "0". The range takes in 0,
+        // so that a partial entry such as "1" on the way to "15" with min = 10 is let through.
+        if ( concat2 == "" || concat2 == info.NumberDecimalSeparator || concat2 == info.PositiveSign ||
+          concat2 == info.NegativeSign ) concat2 = "0";
 
         /////////////////////////////////////
         /// wenn aus gefiltertem Werte eine gltige Zahl werden kann ok, ansonsten versperren
         /////////////////////////////////////
         if ( Double.TryParse ( concat2,mynumberstyle,info,out val ) ) {
-          if ( val >= min && val <= max ) {
+          if ( val >= Math.Min ( min,0 ) && val <= Math.Max ( max,0 ) ) {
             valid = true;
           }//else do nothing, because not valid at the moment
         } 
@@ -327,7 +332,7 @@ namespace NumericTextBox {
             textleft = this.Text.Substring ( 0,this.SelectionStart );
             // With the caret at the end, Delete removes nothing, so the right part stays empty.
             if ( this.SelectionStart != this.Text.Length ) {
-              textright = this.Text.Substring ( this.SelectionStart + 1 );
+              textright = this.Text.Substring ( this.SelectionStart + Math.Max ( this.SelectionLength,1 ) );
             }
             all = textleft + textright;
             // Deleting down to a lone sign leaves an unfinished entry. It is allowed, and the
@@ -345,7 +350,7 @@ namespace NumericTextBox {
           valid = false;
           if ( all == "" ) all = "0";
           if ( Double.TryParse ( all,mynumberstyle,null,out v ) ) {
-            if ( v >= min && v <= max ) {
+            if ( v >= Math.Min ( min,0 ) && v <= Math.Max ( max,0 ) ) {
               valid = true;
             }//else do nothing, because not valid at the moment
           }
@@ -396,6 +401,7 @@ namespace NumericTextBox {
       if ( disposing && components != null ) {
         components.Dispose ();
       }
+      if ( disposing ) GeneralToolTip.Dispose ();
       base.Dispose ( disposing );
     }
 

@@ -63,24 +63,37 @@ namespace NumericTextBox.Tests {
       box = new KeyBox ( -10,100,false );
       box.Type ( "-51" );
       Assert.Equal ( "-5",box.Text );
+
+      // on the way to 15 the partial entry 1 lies below Min
+      box = new KeyBox ( 10,100,false );
+      box.Type ( "15" );
+      Assert.Equal ( "15",box.Text );
+      // Ctrl+V reaches KeyPress as a control character, which is left to the TextBox
+      bool refused = true;
+      box.KeyPress += delegate ( object obj,KeyPressEventArgs e ) { refused = e.Handled; };
+      box.Key ( Keys.V,(char)0x16 );
+      Assert.False ( refused );
     }
 
     [Fact]
     public void BackspaceAndDeleteKeepTheTextInsideMinMax () {
-      KeyBox box = new KeyBox ( 5,100,false );
-      box.Type ( "50" );
-      box.SelectionStart = 0;
-      box.Delete ();
-      Assert.Equal ( "50",box.Text );
+      KeyBox box = new KeyBox ( -10,100,false );
+      box.Type ( "-5.5" );
       box.SelectionStart = 2;
+      box.Delete ();
+      Assert.Equal ( "-5.5",box.Text );
+      box.SelectionStart = 3;
       box.Back ();
-      Assert.Equal ( "5",box.Text );
-      // an empty box counts as 0, which lies below Min
-      box.Back ();
-      Assert.Equal ( "5",box.Text );
+      Assert.Equal ( "-5.5",box.Text );
+
+      // with Min above 0 the box can still be emptied on the way to another number
+      box = new KeyBox ( 10,100,false );
+      box.Text = "15";
       box.SelectionStart = 0;
       box.Delete ();
-      Assert.Equal ( "5",box.Text );
+      box.SelectionStart = 1;
+      box.Back ();
+      Assert.Equal ( "",box.Text );
     }
 
     [Fact]
@@ -157,6 +170,13 @@ namespace NumericTextBox.Tests {
       box.SelectionStart = 2;
       box.Delete ();
       Assert.Equal ( "59",box.Text );
+      // a typed digit or a lone sign replaces the selection
+      box.SelectAll ();
+      box.Type ( "7" );
+      Assert.Equal ( "7",box.Text );
+      box.SelectAll ();
+      box.Type ( "-" );
+      Assert.Equal ( "-",box.Text );
     }
 
     [Fact]
