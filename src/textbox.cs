@@ -187,10 +187,9 @@ namespace NumericTextBox {
     /// mykeytype first, because KeyDown fires before KeyPress for the same key.
     /// </summary>
     private void NumTextBox_KeyPress ( object sender,KeyPressEventArgs e ) {
-      string concat1 = "";
-      string concat2 = "";
-      string concat3 = "";
-      string txt = "";
+      string textleft = "";
+      string candidate = "";
+      string textright = "";
       int selectionIndex = 0;
       double val;
 
@@ -211,7 +210,7 @@ namespace NumericTextBox {
         // The candidate text rebuilt below is what the box would hold after this key; only that
         // string is validated, never the current Text.
         if ( this.Text.Length == 0 ) {
-          concat2 = e.KeyChar.ToString ();      //texbox ist leer, fge zeichen hintenan
+          candidate = e.KeyChar.ToString ();      //texbox ist leer, fge zeichen hintenan
         } else {
           switch ( mykeytype ) {
             case EKeyType.backspace:
@@ -236,23 +235,22 @@ namespace NumericTextBox {
                 selectionIndex = 0;
 
               //suche zeichenvor der cursorposition zur bercksichtigung des backspace ohne Tastendruck
-              concat1 = this.Text.Substring ( 0,selectionIndex ); //mache einfachste Behandlung das entfernen des letzten zeichens
-              concat3 = this.Text.Substring ( selectionIndex + Math.Max ( this.SelectionLength,1 ) );
-              concat2 = concat1 + concat3;
+              textleft = this.Text.Substring ( 0,selectionIndex ); //mache einfachste Behandlung das entfernen des letzten zeichens
+              textright = this.Text.Substring ( selectionIndex + Math.Max ( this.SelectionLength,1 ) );
+              candidate = textleft + textright;
               break;
             case EKeyType.delete:
-              concat1 = this.Text.Substring ( 0,this.SelectionStart );
-              concat3 = this.Text.Substring ( this.SelectionStart + 1 );
-              concat2 = concat1 + concat3;
+              textleft = this.Text.Substring ( 0,this.SelectionStart );
+              textright = this.Text.Substring ( this.SelectionStart + 1 );
+              candidate = textleft + textright;
               break;
 
             // The typed character replaces the selection at the caret position, and the text after
             // it is kept as is.
             case EKeyType.insert:
-              concat1 = this.Text.Substring ( 0,this.SelectionStart );
-              concat3 = e.KeyChar.ToString ();
-              txt = this.Text.Substring ( this.SelectionStart + this.SelectionLength );
-              concat2 = concat1 + concat3 + txt;
+              textleft = this.Text.Substring ( 0,this.SelectionStart );
+              textright = this.Text.Substring ( this.SelectionStart + this.SelectionLength );
+              candidate = textleft + e.KeyChar.ToString () + textright;
               break;
           }
         }
@@ -261,13 +259,13 @@ namespace NumericTextBox {
         valid = false;
         // An empty candidate or a lone sign or separator is checked as "0". The range takes in 0,
         // so that a partial entry such as "1" on the way to "15" with min = 10 is let through.
-        if ( concat2 == "" || concat2 == info.NumberDecimalSeparator || concat2 == info.PositiveSign ||
-          concat2 == info.NegativeSign ) concat2 = "0";
+        if ( candidate == "" || candidate == info.NumberDecimalSeparator || candidate == info.PositiveSign ||
+          candidate == info.NegativeSign ) candidate = "0";
 
         /////////////////////////////////////
         /// wenn aus gefiltertem Werte eine gltige Zahl werden kann ok, ansonsten versperren
         /////////////////////////////////////
-        if ( Double.TryParse ( concat2,mynumberstyle,info,out val ) ) {
+        if ( Double.TryParse ( candidate,mynumberstyle,info,out val ) ) {
           if ( val >= Math.Min ( min,0 ) && val <= Math.Max ( max,0 ) ) {
             valid = true;
           }//else do nothing, because not valid at the moment
