@@ -147,17 +147,14 @@ namespace NumericTextBox {
         // parses as Int32 inside min..max, with empty text counting as 0. Otherwise the assignment
         // is silently ignored. Turning it off always succeeds.
         int v = 0;
-        string text;
         if ( integer_only ) {
           integer_only = value;
 
         } else if ( !Text.Contains ( info.NumberDecimalSeparator ) ) {
-          v = 0;
-          text = this.Text;
-          if ( text == "" ) {
+          if ( this.Text == "" ) {
             v = 0;
             if ( v >= min && v <= max ) integer_only = value;
-          } else if ( Int32.TryParse ( text,out v ) ) {
+          } else if ( Int32.TryParse ( this.Text,out v ) ) {
             if ( v >= min && v <= max ) { integer_only = value; ivalue = v; }
           }
         }
